@@ -1,0 +1,23 @@
+using UnityEngine;
+
+public class RotationBindingScript : MonoBehaviour
+{
+
+    [SerializeField] Transform target;
+    [SerializeField] float deltaX;
+    [SerializeField] float deltaY;
+    [SerializeField] float deltaZ;
+    // Start is called before the first frame update
+    void Start()
+    {
+        
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        // The target's quaternion x, y and z parts, not Euler angles, are added to the offsets in
+        // degrees.
+        gameObject.transform.rotation = Quaternion.Euler(target.transform.rotation.x + deltaX,target.transform.rotation.y + deltaY, target.transform.rotation.z + deltaZ);
+    }
+}
