@@ -148,6 +148,7 @@ public class PlayerInputManagerController : MonoBehaviour
         }
         player.color = GetColor(index);
         player.playerInput = playerInput;
+        DontDestroyOnLoad(playerInput.gameObject);
         BoatController contr = player.playerInput.gameObject.GetComponent<BoatController>();
         if (contr != null)
         {

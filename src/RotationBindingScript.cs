@@ -16,8 +16,7 @@ public class RotationBindingScript : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // The target's quaternion x, y and z parts, not Euler angles, are added to the offsets in
-        // degrees.
-        gameObject.transform.rotation = Quaternion.Euler(target.transform.rotation.x + deltaX,target.transform.rotation.y + deltaY, target.transform.rotation.z + deltaZ);
+        // The target's Euler angles are added to the offsets in degrees.
+        gameObject.transform.rotation = Quaternion.Euler(target.transform.rotation.eulerAngles.x + deltaX,target.transform.rotation.eulerAngles.y + deltaY, target.transform.rotation.eulerAngles.z + deltaZ);
     }
 }
