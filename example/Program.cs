@@ -22,14 +22,7 @@ public static class Program
         Boot();
         for (string line; (line = Console.ReadLine()) != null;)
         {
-            try
-            {
-                Run(line);
-            }
-            catch (Exception e)
-            {
-                Console.WriteLine(e.Message);
-            }
+            Run(line);
         }
     }
 
@@ -62,6 +55,7 @@ public static class Program
         switch (words.FirstOrDefault())
         {
             case null:
+                break;
             case "show":
                 Engine.Show();
                 return;
