@@ -107,6 +107,7 @@ public class PlayerInputManagerController : MonoBehaviour
     {
         if (emptyPlayerSlots.Count > 0)
         {
+            numberOfPlayers++;
             return emptyPlayerSlots.Pop();
         }
         numberOfPlayers++;

@@ -80,6 +80,8 @@ public class GameTests
         Assert.Equal("", Find<TextMeshProUGUI>("LobbySlot 1").text);
         Type("join Keyboard");
         Assert.Equal(1, Device(3).GetComponent<PlayerInputController>().playernumber);
+        Type("join Gamepad");
+        Assert.Equal(3, Device(4).GetComponent<PlayerInputController>().playernumber);
     }
 
     [Fact]
